@@ -24,20 +24,26 @@ namespace ExposureControlHost
             plugin.Activate();
             Console.WriteLine("Plugin: {0} ({1}), interface {2}\n  {3}\n  Settings: {4}", plugin.Name, plugin.FullName, plugin.InterfaceVersion, plugin.Explanation, plugin.SettingInfo);
 
-            foreach (string arg in args)
+            try
             {
-                if (arg == "config")
+                foreach (string arg in args)
                 {
-                    plugin.ShowConfig();
-                    continue;
+                    if (arg == "config")
+                    {
+                        plugin.ShowConfig();
+                        continue;
+                    }
+                    int seconds = int.Parse(arg);
+                    plugin.StartExposuring();
+                    Thread.Sleep(seconds * 1000);
+                    plugin.StopExposuring();
                 }
-                plugin.StartExposuring();
-                Thread.Sleep(int.Parse(arg) * 1000);
-                plugin.StopExposuring();
             }
-
-            plugin.Inactivate();
-            ((IDisposable)plugin).Dispose();
+            finally
+            {
+                plugin.Inactivate();
+                ((IDisposable)plugin).Dispose();
+            }
         }
     }
 }
