@@ -197,11 +197,11 @@ namespace com.bridenia.iAG.IO.ExposureControlUSBIO
         /// </summary>
         public void StopExposuring()
         {
-            bool isSucsess = USBIOv2.usbOut(portArray[this.currentNum], (byte)USBIO_ALL_OFF);
+            bool isSucsess = USBIOv2.usbOut(portArray[this.currentNum], USBIO_ALL_OFF);
             if (!isSucsess)
             {
                 //なんか書き込み失敗したので、もう一回リトライ
-                isSucsess = USBIOv2.usbOut(portArray[this.currentNum], (byte)USBIO_ALL_OFF);
+                isSucsess = USBIOv2.usbOut(portArray[this.currentNum], USBIO_ALL_OFF);
                 if (!isSucsess)
                 {
                     if (isLoggingEnable)
@@ -216,11 +216,11 @@ namespace com.bridenia.iAG.IO.ExposureControlUSBIO
         /// <param name="_currentNum">露光タイプ指定</param>
         public void StopExposuring(int _currentNum)
         {
-            bool isSucsess = USBIOv2.usbOut(portArray[_currentNum], (byte)USBIO_ALL_OFF);
+            bool isSucsess = USBIOv2.usbOut(portArray[_currentNum], USBIO_ALL_OFF);
             if (!isSucsess)
             {
                 //なんか書き込み失敗したので、もう一回リトライ
-                isSucsess = USBIOv2.usbOut(portArray[_currentNum], (byte)USBIO_ALL_OFF);
+                isSucsess = USBIOv2.usbOut(portArray[_currentNum], USBIO_ALL_OFF);
                 if (!isSucsess)
                 {
                     if (isLoggingEnable)
@@ -274,7 +274,7 @@ namespace com.bridenia.iAG.IO.ExposureControlUSBIO
         private bool canUse = false;
         private static bool isActiveHigh = false;
         private static bool isLoggingEnable;
-        private static volatile byte usbioCurrentValue = 0xff;
+        private static volatile byte usbioCurrentValue = USBIO_ALL_OFF;
         //! インスタンス化したUSB-IOのハンドル
         private USBIOv2 usbioV2;
         private int usbIoVersion = 0;
