@@ -19,15 +19,13 @@ namespace com.bridenia.iAG.IO.ExposureControlUSBIO
             string[] paramArray;
             if (ecUsbio.UsbIoVersion == 1)
             {
-                string[] paramArray2 = { "Port0 Bit0","Port0 Bit1","Port0 Bit2","Port0 Bit3","Port0 Bit4","Port0 Bit5","Port0 Bit6",
+                paramArray = new string[] { "Port0 Bit0","Port0 Bit1","Port0 Bit2","Port0 Bit3","Port0 Bit4","Port0 Bit5","Port0 Bit6",
                                     "Port0 Bit7","Port1 Bit0","Port1 Bit1","Port1 Bit2","Port1 Bit3"};
-                paramArray = paramArray2;
             }
             else
             {
-                string[] paramArray2 = { "Port1 Bit0", "Port1 Bit1", "Port1 Bit2", "Port1 Bit3", "Port1 Bit4", "Port1 Bit5", "Port1 Bit6",
+                paramArray = new string[] { "Port1 Bit0", "Port1 Bit1", "Port1 Bit2", "Port1 Bit3", "Port1 Bit4", "Port1 Bit5", "Port1 Bit6",
                                     "Port1 Bit7", "Port2 Bit0", "Port2 Bit1", "Port2 Bit2", "Port2 Bit3"};
-                paramArray = paramArray2;
 
             }
             comboBoxParam.Items.AddRange(paramArray);
